@@ -1,9 +1,7 @@
-using Appodeal.Xapk.MiniJSON;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 public class TFX_Camera : MonoBehaviour

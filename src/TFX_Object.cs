@@ -1,7 +1,5 @@
-using Appodeal.Xapk.MiniJSON;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 public class TFX_Object : MonoBehaviour

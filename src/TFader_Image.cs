@@ -1,10 +1,8 @@
-using Appodeal.Xapk.MiniJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 public class TFader_Image : MonoBehaviour

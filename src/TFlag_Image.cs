@@ -1,4 +1,3 @@
-using Appodeal.Xapk.MiniJSON;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Appodeal.Xapk.MiniJSON;
 
 public class TInfo_Window : MonoBehaviour
 {

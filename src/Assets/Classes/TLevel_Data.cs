@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using TinyJSON;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
-using TinyJSON;
 
 public class TLevel_Data_Group : MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
-using TinyJSON;
 using System;
 
 public class TLevel_Memo_CellView_Data

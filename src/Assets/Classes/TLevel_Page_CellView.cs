@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using TinyJSON;
 
 public class TLevel_Page_CellView_Data
 {

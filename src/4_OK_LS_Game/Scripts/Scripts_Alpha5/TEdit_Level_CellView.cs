@@ -1,8 +1,6 @@
-using Forth.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 
-using GUIAnimatorNS;
 
 using EnhancedUI.EnhancedScroller;
 

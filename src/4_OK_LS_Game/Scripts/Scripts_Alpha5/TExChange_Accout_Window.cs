@@ -137,17 +137,17 @@ public class TExChange_Accout_Window : MonoBehaviour {
     TBusy_Window.Instance.Hide();
     if (TTitle_Client.Instance.ErrorNo == 0) {
      THelper.PlaySound(Show_Chest_AudioClip);
-     TMessage_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(48), TText_Datas.Instance.Get_Menu_Text(4), delegate {
-      TMessage_Window.Instance.Hide();
+     TMemo_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(48), TText_Datas.Instance.Get_Menu_Text(4), delegate {
+      TMemo_Window.Instance.Hide();
       TFader_Image.Instance.FaderIn(0.5f, "ExitGame");
       Hide();
      });
     } else if (TTitle_Client.Instance.ErrorNo == 1) {
      THelper.PlaySound(Incorrect_AudioClip);
-     TMessage_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(49), TText_Datas.Instance.Get_Menu_Text(4), delegate { TMessage_Window.Instance.Hide(); });
+     TMemo_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(49), TText_Datas.Instance.Get_Menu_Text(4), delegate { TMemo_Window.Instance.Hide(); });
     } else if (TTitle_Client.Instance.ErrorNo == 2) {
      THelper.PlaySound(Incorrect_AudioClip);
-     TMessage_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(50), TText_Datas.Instance.Get_Menu_Text(4), delegate { TMessage_Window.Instance.Hide(); });
+     TMemo_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(50), TText_Datas.Instance.Get_Menu_Text(4), delegate { TMemo_Window.Instance.Hide(); });
     }
 
     break;

@@ -74,12 +74,12 @@ public class TLevels_Window : MonoBehaviour {
 		Exit_Button.onClick.AddListener(delegate ()
 		{
 			THelper.PlaySound(TTitle_Manger.Instance.Click_AudioClip);
-			TMessage_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(17), TText_Datas.Instance.Get_Menu_Text(18), delegate()
+			TMemo_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(17), TText_Datas.Instance.Get_Menu_Text(18), delegate()
 			{
 				TFader_Image.Instance.FaderIn(1, "ExitGame");
 			}, TText_Datas.Instance.Get_Menu_Text(19), delegate()
 			{
-				TMessage_Window.Instance.Hide();
+				TMemo_Window.Instance.Hide();
 			});
 		});
 		
@@ -89,9 +89,9 @@ public class TLevels_Window : MonoBehaviour {
 			
 			THelper.PlaySound(TTitle_Manger.Instance.Click_AudioClip);
 			Free_Hits_Image.Hide();
-			TMessage_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(26), TText_Datas.Instance.Get_Menu_Text(6), delegate()
+			TMemo_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(26), TText_Datas.Instance.Get_Menu_Text(6), delegate()
 			{
-				TMessage_Window.Off();
+				TMemo_Window.Off();
 				
 				if (Advertisement.IsReady("rewardedVideo")) 
 				{
@@ -109,7 +109,7 @@ public class TLevels_Window : MonoBehaviour {
 				}
 			}, TText_Datas.Instance.Get_Menu_Text(7), delegate()
 			{
-				TMessage_Window.Off();
+				TMemo_Window.Off();
 			});
 		});
 		Hints_Button_Text = THelper.GetChild_Component<Text>(this.gameObject, "Hints_Button_Text", true);
@@ -183,7 +183,7 @@ public class TLevels_Window : MonoBehaviour {
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			Debug.Log("!!!!");
-			if (TMessage_Window     .Is_Active == false &&
+			if (TMemo_Window     .Is_Active == false &&
 			    TLeaderBoard_Window .Is_Active == false &&
 			    TOptions_Window     .Is_Active == false &&
 			    TStar_Score_Window  .Is_Active == false &&
@@ -283,6 +283,7 @@ public class TLevels_Window : MonoBehaviour {
 	private void Update_Language()
 	{
 		Instance.Hints_Button_Text    .text = string.Format("{0}", TUsers.Instance.Hints);
+		Instance.FLevels_Page.RefreshActiveCellViews();
      }
 	////////////////////////////////////////////////////////////////////////////////
 	////////////////////////////////////////////////////////////////////////////////

@@ -1,7 +1,6 @@
 using System;
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
-using UnityEngine.Networking;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
@@ -110,7 +109,7 @@ public class TEditor_Window : MonoBehaviour, IEnhancedScrollerDelegate
         Clr_Button.onClick.AddListener(() =>
         {
             TGame_Manger.Instance.Clr_Map();
-            TGame_Manger.Instance.Disp_Map();
+            TGame_Manger.Instance.Disp_Map(0);
             Hide();
         });
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Fungus;
 using UnityEngine.Advertisements;
 using System;
 
@@ -503,7 +502,7 @@ public class TPlay_Game_Window : MonoBehaviour
 
 	void Update()
 	{
-		if( Input.GetKeyDown( KeyCode.Escape ) && !TMessage_Window.Is_Active && ! TLeaderBoard_Window.Is_Active && !TOptions_Window.Is_Active
+		if( Input.GetKeyDown( KeyCode.Escape ) && !TMemo_Window.Is_Active && ! TLeaderBoard_Window.Is_Active && !TOptions_Window.Is_Active
 		     && !TStar_Score_Window.Is_Active && !TPause_Game_Window.Is_Active && !TUnlocked_Level_Window.Is_Active
 		     && !TEditor_Window.Is_Active )
 		{
@@ -511,7 +510,7 @@ public class TPlay_Game_Window : MonoBehaviour
 			return;
 		}
 
-		if( !TOptions_Window.Is_Active && !TPause_Game_Window.Is_Active && !TMessage_Window.Is_Active && !TMessage_Toast.Is_Active
+		if( !TOptions_Window.Is_Active && !TPause_Game_Window.Is_Active && !TMemo_Window.Is_Active && !TMessage_Toast.Is_Active
 		     && FGameState == TGameState.Wait_Input )
 		{
 			{
@@ -822,7 +821,7 @@ public class TPlay_Game_Window : MonoBehaviour
 			TGame_Manger.Instance.Update_Rect();
 		}
 
-		if( !TOptions_Window.Is_Active && !TPause_Game_Window.Is_Active && !TMessage_Window.Is_Active && !TMessage_Toast.Is_Active
+		if( !TOptions_Window.Is_Active && !TPause_Game_Window.Is_Active && !TMemo_Window.Is_Active && !TMessage_Toast.Is_Active
 		     && Hand_Image.gameObject.activeSelf )
 		{
 			FDisplay_Hand_Time1 -= Time.deltaTime;

@@ -124,7 +124,7 @@ public class TTitle_Manger : MonoBehaviour {
 
         TPause_Game_Window.Off();
         TOptions_Window.Off();
-        TMessage_Window.Off();
+        TMemo_Window.Off();
         TMessage_Toast.Off();
         TFX_Camera.Off();
         TInfo_Window.Off();
@@ -182,7 +182,7 @@ public class TTitle_Manger : MonoBehaviour {
                 break;
 
             case TEventArgs.IDs.Ret_Disconnect:
-                TMessage_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(1),
+                TMemo_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(1),
                     TText_Datas.Instance.Get_Menu_Text(2), () => {
                         TFader_Image.Instance.FaderIn(1, "ExitGame");
                 });
@@ -330,10 +330,10 @@ public class TTitle_Manger : MonoBehaviour {
                     // 把忙碌視窗關掉
                     TBusy_Window.Instance.Hide();
                     if (string.IsNullOrEmpty(TPlay_Game_Window.Instance.Level_Data)) {
-                        TMessage_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(37),
+                        TMemo_Window.Instance.Show(TText_Datas.Instance.Get_Menu_Text(37),
                             TText_Datas.Instance.Get_Menu_Text(38), () => {
                                 TLevels_Window.Off();
-                                TMessage_Window.Off();
+                                TMemo_Window.Off();
                                 Next(TGameState.Req_Title_Data);
                             } );
                     } else {
@@ -355,18 +355,18 @@ public class TTitle_Manger : MonoBehaviour {
         TLevel_Data theData = TLevel_Datas.Instance.Get_Level_Data(_level);
 
         if (TUsers.Instance.Admin_Flag) {
-            TMessage_Window.Instance.Show("編輯或是遊戲？", "編輯", 
+            TMemo_Window.Instance.Show("編輯或是遊戲？", "編輯", 
                 () => {
                     TEditor_Window.Mode_Flag = 1;
                     TPlay_Game_Window.Instance.Level = _level;
                     Next(TGameState.Req_Play_Game);
-                    TMessage_Window.Off();
+                    TMemo_Window.Off();
                 }, "遊戲",
                 () => {
                     TEditor_Window.Mode_Flag = 0;
                     TPlay_Game_Window.Instance.Level = _level;
                     Next(TGameState.Req_Play_Game);
-                    TMessage_Window.Off();
+                    TMemo_Window.Off();
                 });
         } else {
             TEditor_Window.Mode_Flag = 0;

@@ -1213,8 +1213,8 @@ public class TGame_Manger : MonoBehaviour {
         } else if (iRet == -5) {
             _text = "有觸發炸彈。";
         }
-        TMessage_Window.Instance.Show(_text, "OK", () => {
-            TMessage_Window.Off();
+        TMemo_Window.Instance.Show(_text, "OK", () => {
+            TMemo_Window.Off();
         }, string.Empty, null);
         return false;
     }
