@@ -1,0 +1,77 @@
+// Test helpers: the server stand-in on a free port in this process, and the start (Player) run in a load context of
+// its own, so each run begins with the game's static state fresh, as a new launch of the app does.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Loader;
+using Title_Server;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Server : IDisposable
+{
+	public readonly TitleServer Title;
+	public string Url => Title.Url;
+
+	public Server(bool admin = false)
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		Title = TitleServer.Start($"http://127.0.0.1:{port}/", admin);
+	}
+
+	public void Dispose() => Title.Stop();
+}
+
+public static class Game
+{
+	sealed class Launch : AssemblyLoadContext
+	{
+		public Launch() : base(true) { }
+
+		protected override Assembly Load(AssemblyName name)
+		{
+			string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+			return name.Name is "Player" or "Assembly-CSharp" or "UnityEngine" or "Plugins" or "Title_Server" or "Idiom_Site"
+				? LoadFromAssemblyPath(path) : null;
+		}
+	}
+
+	public static string New_Device()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "oilpipes-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	// Plays the commands (one a line) on a device (data root) against a server; returns what the start printed.
+	public static string Play(Server server, string device, string commands, params string[] args)
+	{
+		var launch = new Launch();
+		var run = launch.LoadFromAssemblyName(new AssemblyName("Player")).GetType("Player.Program").GetMethod("Run");
+		var output = new StringWriter();
+		string[] all = new string[args.Length + 4];
+		all[0] = "--data"; all[1] = device; all[2] = "--server"; all[3] = server.Url;
+		args.CopyTo(all, 4);
+		int code = (int)run.Invoke(null, new object[] { all, new StringReader(commands), output });
+		launch.Unload();
+		Assert.Equal(0, code);
+		return output.ToString();
+	}
+}
+
+public static class Scene
+{
+	// The "Title" scene as the start builds it, in this process, before its first frame (every Awake has run).
+	public static void Title()
+	{
+		UnityEngine.Engine.Reset(Game.New_Device());
+		Player.Scenes.Register();
+		UnityEngine.Engine.LoadScene("Title");
+	}
+}
