@@ -172,7 +172,7 @@ namespace Player
 			GameObject card = Stretch(Image(w, "LeaderBoard_User_Image"));
 			Stretch(Button(card, "Close_LeaderBoard_User_Image_Button"));
 			GameObject user = Make(card, "LeaderBoard_User_Group");
-			Image(user, "ProFile_Image", typeof(TProFile_Image));
+			Image(user, "ProFile_Image", typeof(TProFile_Image)).GetComponent<Image>().sprite = Resources.Load<Sprite>("Default_ProFile");	// the inspector's default picture
 			Image(user, "Flag_Image", typeof(TFlag_Image));
 			Image(user, "iOS_Image");
 			Image(user, "Android_Image");

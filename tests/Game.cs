@@ -49,16 +49,35 @@ public static class Game
 		return dir;
 	}
 
-	// Plays the commands (one a line) on a device (data root) against a server; returns what the start printed.
+	// The commands as the start reads them. A line "ad ready" is the test's own call that makes the ad stand-in ready
+	// inside the launch (Advertisement.MakeReadyForTest(true)); the start never sees it.
+	sealed class Commands : StringReader
+	{
+		readonly Launch FLaunch;
+
+		public Commands(Launch launch, string commands) : base(commands) { FLaunch = launch; }
+
+		public override string ReadLine()
+		{
+			string line = base.ReadLine();
+			if (line?.Trim() != "ad ready") return line;
+			FLaunch.LoadFromAssemblyName(new AssemblyName("UnityEngine")).GetType("UnityEngine.Advertisements.Advertisement")
+				.GetMethod("MakeReadyForTest").Invoke(null, new object[] { true });
+			return ReadLine();
+		}
+	}
+
+	// Plays the commands (one a line) on a device (data root) against a server (null: none, as for Tools); returns
+	// what the start printed.
 	public static string Play(Server server, string device, string commands, params string[] args)
 	{
 		var launch = new Launch();
 		var run = launch.LoadFromAssemblyName(new AssemblyName("Player")).GetType("Player.Program").GetMethod("Run");
 		var output = new StringWriter();
-		string[] all = new string[args.Length + 4];
-		all[0] = "--data"; all[1] = device; all[2] = "--server"; all[3] = server.Url;
-		args.CopyTo(all, 4);
-		int code = (int)run.Invoke(null, new object[] { all, new StringReader(commands), output });
+		string[] all = server == null ? new[] { "--data", device } : new[] { "--data", device, "--server", server.Url };
+		Array.Resize(ref all, all.Length + args.Length);
+		args.CopyTo(all, all.Length - args.Length);
+		int code = (int)run.Invoke(null, new object[] { all, new Commands(launch, commands), output });
 		launch.Unload();
 		Assert.Equal(0, code);
 		return output.ToString();

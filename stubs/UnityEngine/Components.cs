@@ -25,7 +25,8 @@ namespace UnityEngine
 		public void Stop() { isPlaying = false; FPaused = false; }
 		public void Pause() { if (isPlaying) { isPlaying = false; FPaused = true; } }
 		public void UnPause() { if (FPaused) { isPlaying = true; FPaused = false; } }
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+		// As in Unity, the source is playing while a one-shot sounds (clips here have no length: until Stop).
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) { isPlaying = true; FPaused = false; } }
 	}
 
 	public sealed class Animation : Behaviour

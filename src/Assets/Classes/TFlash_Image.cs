@@ -2,11 +2,11 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 閃爍的圖片。
+/// 閃爍的圖片(文字也用它)。
 /// </summary>
 public class TFlash_Image : MonoBehaviour
 {
-	private Image	FSelf_Image;
+	private Graphic	FSelf_Graphic;
 	private bool	FFlash_Flag;
 
 	void Update()
@@ -19,13 +19,13 @@ public class TFlash_Image : MonoBehaviour
 
 	private void Set_Alpha(float _alpha)
 	{
-		if (FSelf_Image == null)
+		if (FSelf_Graphic == null)
 		{
-			FSelf_Image = GetComponent<Image>();
+			FSelf_Graphic = GetComponent<Graphic>();
 		}
-		Color _color = FSelf_Image.color;
+		Color _color = FSelf_Graphic.color;
 		_color.a = _alpha;
-		FSelf_Image.color = _color;
+		FSelf_Graphic.color = _color;
 	}
 
 	public void Show(bool _flash)
