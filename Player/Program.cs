@@ -168,7 +168,7 @@ namespace Player
 		}
 
 		// Each active window under the Canvas with its texts, input fields and buttons, in tree order.
-		// A button's label (its text "<button>_Text", or its only text) goes on the button's line.
+		// A button's label (its text "<button>_Text", or its only text) and its marks go on the button's line.
 		static void Show(TextWriter output)
 		{
 			GameObject canvas = null;
@@ -198,13 +198,53 @@ namespace Player
 							labels.Add(label);
 							if (!string.IsNullOrEmpty(label.text)) line += " " + Quote(label.text);
 						}
+						line += Marks(go);
 						output.WriteLine(button.interactable ? line : line + " disabled");
 					}
 					if (field != null) output.WriteLine("  " + go.name + " = " + Quote(field.text));
 					if (text != null && !labels.Contains(text) && !string.IsNullOrEmpty(text.text))
 						output.WriteLine("  " + go.name + ": " + Quote(text.text));
+					if (go.GetComponent<TGame_Manger>() != null) Board(go, output);
 				}
 			}
+		}
+
+		// The board under Game_Manger, a line a row: each cell's pipe (the one at its button's position) as its shape
+		// number (Spr_No; B a bomb, . none), then ":type" when lit (Spr_Type 1 joined, 2 open end), then L when locked.
+		static void Board(GameObject manager, TextWriter output)
+		{
+			List<TPipes_Image> pipes = new List<TPipes_Image>();
+			foreach (GameObject go in Active(manager))
+			{
+				if (go.GetComponent<TPipes_Image>() != null) pipes.Add(go.GetComponent<TPipes_Image>());
+			}
+			string row = null;
+			foreach (GameObject go in Active(manager))
+			{
+				TMd_Button cell = go.GetComponent<TMd_Button>();
+				if (cell == null) continue;
+				if (cell.X == 0)
+				{
+					if (row != null) output.WriteLine(row);
+					row = "  Board " + cell.Y + ":";
+				}
+				Vector2 at = go.GetComponent<RectTransform>().anchoredPosition;
+				TPipes_Image pipe = pipes.Find(p => p.GetComponent<RectTransform>().anchoredPosition == at);
+				row += " " + (pipe == null ? "." : (pipe.Spr_No == 12 ? "B" : pipe.Spr_No.ToString())
+					+ (pipe.Spr_Type > 0 ? ":" + pipe.Spr_Type : "") + (pipe.Locked_Flag == 1 ? "L" : ""));
+			}
+			if (row != null) output.WriteLine(row);
+		}
+
+		// The active images inside a button (its marks: play, stars, lock, ...), as " [A, B]".
+		static string Marks(GameObject button)
+		{
+			List<string> marks = new List<string>();
+			foreach (GameObject go in Active(button))
+			{
+				if (go != button && go.GetComponent<Image>() != null) marks.Add(go.name);
+			}
+			return marks.Count == 0 ? "" : " [" + string.Join(", ", marks) + "]";
 		}
 
 		static Text Label(Button button)
