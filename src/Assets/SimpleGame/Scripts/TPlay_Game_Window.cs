@@ -409,6 +409,7 @@ public class TPlay_Game_Window : MonoBehaviour
 			if( TGame_Manger.Instance.Check_Quiz_Map_OK() )
 			{
 				TEditor_Window.Mode_Flag = 2;
+				Instance.Level_Data = TGame_Manger.Instance.Get_Level_Data();
 
 				EditMap_Button.interactable = true;
 				QuizMap_Button.interactable = false;
