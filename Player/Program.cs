@@ -169,7 +169,7 @@ namespace Player
 
 		// Each active window under the Canvas with its texts, input fields and buttons, in tree order.
 		// A button's label (its text "<button>_Text", or its only text) and its marks go on the button's line.
-		static void Show(TextWriter output)
+		public static void Show(TextWriter output)
 		{
 			GameObject canvas = null;
 			foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())

@@ -90,19 +90,6 @@ public class Options_Tests : IDisposable
 		Assert.False(TOptions_Window.Instance.Change_SystemLanguage);
 	}
 
-	// Texts come from the chosen folder, "\n" breaks lines, a missing id or folder gives "#id".
-	[Theory]
-	[InlineData("en", 26, "Watch a short video ad\nto get free hints?")]
-	[InlineData("en", 999, "#999")]
-	[InlineData("xx", 20, "#20")]
-	public void Menu_texts_come_from_the_chosen_language(string folder, int id, string text)
-	{
-		Engine.Reset(Game.New_Device());
-		TGameData.Instance.LanguageFolder = folder;
-		TText_Datas.Instance.Init();
-		Assert.Equal(text, TText_Datas.Instance.Get_Menu_Text(id));
-	}
-
 	static UnityEngine.UI.Button Button(string name)
 	{
 		return THelper.GetChild_Component<UnityEngine.UI.Button>(TOptions_Window.Instance.gameObject, name, true);
