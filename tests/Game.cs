@@ -82,6 +82,21 @@ public static class Game
 		Assert.Equal(0, code);
 		return output.ToString();
 	}
+
+	// What the screen shows from the last time the window was printed.
+	public static string Last(string screen, string window) => screen.Substring(screen.LastIndexOf("[" + window + "]"));
+
+	// The parts stand on the screen in this order.
+	public static void In_Order(string screen, params string[] parts)
+	{
+		int at = 0;
+		foreach (string part in parts)
+		{
+			at = screen.IndexOf(part, at);
+			Assert.True(at >= 0, "missing in order: " + part);
+			at += part.Length;
+		}
+	}
 }
 
 public static class Scene
@@ -92,5 +107,27 @@ public static class Scene
 		UnityEngine.Engine.Reset(Game.New_Device());
 		Player.Scenes.Register();
 		UnityEngine.Engine.LoadScene("Title");
+	}
+
+	// The Title scene in this process, signed in to the server, the title data in.
+	public static void Title(Server server)
+	{
+		Title();
+		UnityEngine.PlayerPrefs.SetString("Server_Url", server.Url);
+		UnityEngine.Engine.Run(3);
+	}
+
+	// A level's INI text, as Get_Level_Data writes it, whose edit map, answer and dealt board are these rows
+	// (y = 0.., "," between cells), nothing locked.
+	public static string Level(params string[] rows)
+	{
+		string text = $"[Data]\nCX={rows[0].Split(',').Length}\nCY={rows.Length}\n";
+		foreach (string section in new[] { "Data0", "Data1", "Data2", "Locked" })
+		{
+			text += "[" + section + "]\n";
+			for (int y = 0; y < rows.Length; y++)
+				text += $"D{y:00}=" + (section == "Locked" ? System.Text.RegularExpressions.Regex.Replace(rows[y], "\\d+", "0") : rows[y]) + "\n";
+		}
+		return text;
 	}
 }

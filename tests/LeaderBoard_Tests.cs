@@ -41,14 +41,6 @@ public class LeaderBoard_Tests
 		Assert.Equal(THelper.MD5Hash(server.Url + "avatar/3c8dde.png"), Path.GetFileName(file));
 	}
 
-	// The Title scene in this process, signed in to the server, title data in.
-	static void Title(Server server)
-	{
-		Scene.Title();
-		PlayerPrefs.SetString("Server_Url", server.Url);
-		Engine.Run(3);
-	}
-
 	static T Card<T>(string name) where T : Component
 	{
 		return THelper.GetChild_Component<T>(TLeaderBoard_Window.Instance.gameObject, name, true);
@@ -69,7 +61,7 @@ public class LeaderBoard_Tests
 				http.PostAsync(server.Url, new StringContent("{\"Job_Id\":\"TReq_Update_LeaderBoard\",\"Device_Id\":\"other" + i +
 					"\",\"Level\":1,\"Star\":1,\"Play_Time\":200}")).Result.EnsureSuccessStatusCode();
 		}
-		Title(server);
+		Scene.Title(server);
 		TLeaderBoard_Window.Instance.Show(null);
 		Engine.Run(1);
 		Assert.NotNull(TLeaderBoard_Datas.Instance.Get_Data(10));
@@ -86,7 +78,7 @@ public class LeaderBoard_Tests
 	public void The_card_shows_the_users_flag_and_phone(int idx, string flag, bool ios)
 	{
 		using var server = new Server();
-		Title(server);
+		Scene.Title(server);
 		TLeaderBoard_Window.Instance.Show(null);
 		Engine.Run(1);
 		TLeaderBoard_Window.Instance.Show_LeaderBorad_User_Image(TLeaderBoard_Datas.Instance.Get_Data(idx));
@@ -99,7 +91,7 @@ public class LeaderBoard_Tests
 	public void The_picture_is_fetched_scaled_and_used_from_the_cache_next_time_and_a_failing_one_shows_the_default()
 	{
 		var server = new Server();
-		Title(server);
+		Scene.Title(server);
 		TLeaderBoard_Window.Instance.Show(null);
 		Engine.Run(1);
 		Image picture = Card<Image>("ProFile_Image");

@@ -24,19 +24,6 @@ public class Play_Tests
 
 	static string Frames(int n) => string.Concat(Enumerable.Repeat("wait 0.03\nshow\n", n));
 
-	static string Last(string screen) => screen.Substring(screen.LastIndexOf("[Play_Game_Window]"));
-
-	static void In_Order(string screen, params string[] parts)
-	{
-		int at = 0;
-		foreach (string part in parts)
-		{
-			at = screen.IndexOf(part, at);
-			Assert.True(at >= 0, "missing in order: " + part);
-			at += part.Length;
-		}
-	}
-
 	// ============================================================================
 	//	The jobs, as a player plays them.
 	// ============================================================================
@@ -46,9 +33,9 @@ public class Play_Tests
 	{
 		using var server = new Server();
 		string screen = Game.Play(server, Game.New_Device(), "wait 3\nclick Play_Game_Button\nwait 0.5\nshow\nwait 1\nshow\nwait 1\nshow\nwait 2\nshow\nwait 2\nshow\n");
-		In_Order(screen, "Timer_Label_Text: \"Level 1 Time:\"", Level_1, "Info_Text: \"第 1 關\"", "Info_Text: \"Ready\"", "Info_Text: \"Go\"",
+		Game.In_Order(screen, "Timer_Label_Text: \"Level 1 Time:\"", Level_1, "Info_Text: \"第 1 關\"", "Info_Text: \"Ready\"", "Info_Text: \"Go\"",
 			"Play_Time_Text: \"00:02<size=20>", "Play_Time_Text: \"00:04<size=20>");
-		Assert.DoesNotContain("[Info_Window]", Last(screen));
+		Assert.DoesNotContain("[Info_Window]", Game.Last(screen, "Play_Game_Window"));
 	}
 
 	[Fact]
@@ -57,7 +44,7 @@ public class Play_Tests
 		using var server = new Server();
 		string screen = Game.Play(server, Game.New_Device(), Play
 			+ "click Md_Button (0)\nclick Md_Button (3)\nwait 1\nshow\nclick Md_Button (9)\nclick Md_Button (11)\nwait 1\nshow\n");
-		In_Order(screen, Level_1, "Board 0: 1 . .\n  Board 1: . 3 5\n  Board 2: 1 . .\n  Board 3: . 3:2 5:1\n  Board 4: . . 1:1\n");
+		Game.In_Order(screen, Level_1, "Board 0: 1 . .\n  Board 1: . 3 5\n  Board 2: 1 . .\n  Board 3: . 3:2 5:1\n  Board 4: . . 1:1\n");
 	}
 
 	[Fact]
@@ -67,7 +54,7 @@ public class Play_Tests
 		string screen = Game.Play(server, Game.New_Device(), Play + Win_Level_1 + "wait 3.35\n" + Frames(10) + "wait 3\nshow\n"
 			+ "click Back_Button\nwait 3\nclick Page_Data_Group0\nwait 2\nshow\nclick Level_Data_Group0\nwait 4\n"
 			+ Win_Level_1 + "wait 8\nclick Retry_Button\nwait 1\nshow\nwait 3\n" + Win_Level_1 + "wait 8\nclick Next_Button\nwait 1\nshow\n");
-		In_Order(screen, Level_1_Joined, "Info_Text: \"Mission Complete\"", "Rank_Image_Text: \"排名更新中…\"",
+		Game.In_Order(screen, Level_1_Joined, "Info_Text: \"Mission Complete\"", "Rank_Image_Text: \"排名更新中…\"",
 			"Rank_Image_Text: \"共 6 位玩家，\\n您排名第 4 名！\"", "Old_Stars_Text: \"x3\"",
 			"(Back_Button) \"返回\"\n  (Retry_Button) \"重玩\"\n  (Next_Button) \"下一關\"",
 			"(Level_Data_Group0) \"1\" [StarA_0, Star0, StarA_1, Star1, StarA_2, Star2]\n  (Level_Data_Group1) \"2\" [Play_Image]",
@@ -81,7 +68,7 @@ public class Play_Tests
 		string screen = Game.Play(server, Game.New_Device(), Play + Win_Level_1 + "wait 8\nclick Next_Button\nwait 4\n" + Win_Level_2
 			+ "wait 8\nclick Next_Button\nwait 4\nshow\nclick Md_Button (8)\nwait 1\nshow\nwait 3\nshow\nclick Retry_Button\nwait 4\nshow\n"
 			+ "click Md_Button (8)\nwait 4\nclick Back_Button\nwait 3\nshow\n");
-		In_Order(screen, "Level 3 Time:", "Board 2: 1 1 B\n", "Info_Text: \"Game Over\"", "[GameOver_Window]\n  (Back_Button) \"返回\"\n  (Retry_Button) \"重玩\"",
+		Game.In_Order(screen, "Level 3 Time:", "Board 2: 1 1 B\n", "Info_Text: \"Game Over\"", "[GameOver_Window]\n  (Back_Button) \"返回\"\n  (Retry_Button) \"重玩\"",
 			"Level 3 Time:", "Board 2: 1 1 B\n", "[Levels_Window]");
 		Assert.DoesNotContain("[Play_Game_Window]", screen.Substring(screen.LastIndexOf("[Levels_Window]")));
 	}
@@ -92,8 +79,8 @@ public class Play_Tests
 		using var server = new Server();
 		string screen = Game.Play(server, Game.New_Device(), Play + "click Hints_Button\nshow\nwait 3.5\nshow\nwait 14\nshow\n"
 			+ "click Hints_Button\nwait 18\nclick Hints_Button\nwait 18\nclick Hints_Button\nwait 2\nshow\n");
-		In_Order(screen, "(Hints_Button) \"2\"", "Info_Text: \"提示！\"", "Hints_Time_Text: \"記住答案！\"", Level_1_Joined, Level_1);
-		string last = Last(screen);
+		Game.In_Order(screen, "(Hints_Button) \"2\"", "Info_Text: \"提示！\"", "Hints_Time_Text: \"記住答案！\"", Level_1_Joined, Level_1);
+		string last = Game.Last(screen, "Play_Game_Window");
 		Assert.Contains("(Hints_Button) \"0\"", last);
 		Assert.Contains(Level_1, last);
 		Assert.DoesNotContain("[Info_Window]", last);
@@ -109,7 +96,7 @@ public class Play_Tests
 		Assert.Equal(times[0], times[1]);
 		Assert.NotEqual(times[1], times[2]);
 		Assert.Equal("00:00<size=20>.00</size>", times[3]);
-		In_Order(screen, "[Pause_Game_Window]\n  (Resume_Button)\n  (Retry_Button) \"重玩\"\n  (Back_Button) \"返回\"", "Info_Text: \"第 1 關\"",
+		Game.In_Order(screen, "[Pause_Game_Window]\n  (Resume_Button)\n  (Retry_Button) \"重玩\"\n  (Back_Button) \"返回\"", "Info_Text: \"第 1 關\"",
 			Level_1, "[Pause_Game_Window]", "[Levels_Window]");
 		Assert.DoesNotContain("[Play_Game_Window]", screen.Substring(screen.LastIndexOf("[Levels_Window]")));
 	}
@@ -117,19 +104,6 @@ public class Play_Tests
 	// ============================================================================
 	//	The rules they rest on, on small boards in-process.
 	// ============================================================================
-
-	// An INI level (as Get_Level_Data writes it) whose start, answer and shape rows are the given rows.
-	static string Level(params string[] rows)
-	{
-		string text = $"[Data]\nCX={rows[0].Split(',').Length}\nCY={rows.Length}\n";
-		foreach (string section in new[] { "Data0", "Data1", "Data2", "Locked" })
-		{
-			text += "[" + section + "]\n";
-			for (int y = 0; y < rows.Length; y++)
-				text += $"D{y:00}=" + (section == "Locked" ? Regex.Replace(rows[y], "\\d+", "0") : rows[y]) + "\n";
-		}
-		return text;
-	}
 
 	static string Seed(int level) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Seed", "Levels", level + ".ini"));
 
@@ -154,9 +128,7 @@ public class Play_Tests
 	// Level 1 in play on a fresh device: signed in, the Play button, Level, Ready and Go over.
 	static void Play_Level_1(Server server)
 	{
-		Scene.Title();
-		PlayerPrefs.SetString("Server_Url", server.Url);
-		Engine.Run(3);
+		Scene.Title(server);
 		TTitle_Manger.Instance.OnClick_Play_Button();
 		Engine.Run(4);
 	}
@@ -164,7 +136,7 @@ public class Play_Tests
 	[Fact]
 	public void Process_Color_Map_lights_pipes_joined_to_the_bottom_marks_open_ends_and_fires_joined_outlets()
 	{
-		Load(Level("1,0,1", "1,0,0", "1,2,1", "1,0,1", "1,0,1"));
+		Load(Scene.Level("1,0,1", "1,0,0", "1,2,1", "1,0,1", "1,0,1"));
 		Assert.Equal("  Board 0: 1:1 . 1\n  Board 1: 1:1 . .\n  Board 2: 1:1 2 1:2\n  Board 3: 1:1 . 1:1\n  Board 4: 1:1 . 1:1", Board());
 		Transform fx = TFX_Camera.Instance.transform;
 		Assert.Equal(1, Enumerable.Range(0, fx.childCount).Select(fx.GetChild).Count(t => t.name.StartsWith("FX_Fire") && t.gameObject.activeSelf));
@@ -177,7 +149,7 @@ public class Play_Tests
 	[InlineData(false, "1,0,0", "1,2,0", "1,0,0", "1,0,0", "1,0,0")]
 	public void Check_Mission_Complete_wants_every_pipe_joined_and_skips_bombs(bool complete, params string[] rows)
 	{
-		Assert.Equal(complete, Load(Level(rows)).Check_Mission_Complete());
+		Assert.Equal(complete, Load(Scene.Level(rows)).Check_Mission_Complete());
 	}
 
 	[Theory]
@@ -186,7 +158,7 @@ public class Play_Tests
 	[InlineData(false, "1,0,0", "1,2,12", "1,0,0", "1,0,0", "1,0,0")]
 	public void Check_Mission_Bomber_blows_a_bomb_that_a_joined_pipe_points_at(bool blows, params string[] rows)
 	{
-		TGame_Manger game = Load(Level(rows));
+		TGame_Manger game = Load(Scene.Level(rows));
 		Assert.Equal(blows, game.Check_Mission_Bomber());
 		Assert.False(game.Check_Mission_Bomber());
 	}
