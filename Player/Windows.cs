@@ -184,7 +184,6 @@ namespace Player
 		static GameObject Options_Window(GameObject canvas)
 		{
 			GameObject w = Window(canvas, "Options_Window", typeof(TOptions_Window));
-			Text(w, "Options_Title_Text");
 			Button(w, "zh_TW_Button", true);
 			Button(w, "en_Button", true);
 			Button(w, "Close_Button", true);
