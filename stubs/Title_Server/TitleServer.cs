@@ -198,14 +198,11 @@ namespace Title_Server
 			case "TReq_Game_Level":
 				return new { q.Cmd_Id, Job_Id = "TRet_Game_Level", q.Level, Data = Level_Data(q.Level) };
 			case "TReq_Update_Level":
-				if (!FAdmin)
-					return Refused(q, "only an admin edits levels");
-				if (q.Level >= 1 && q.Level <= FLevels.Count)
-					FLevels[q.Level - 1] = q.Data;
-				else if (q.Level == FLevels.Count + 1)
-					FLevels.Add(q.Data);
-				else
-					return Refused(q, "no level " + q.Level);
+				if (q.Level < 1)
+					break;
+				while (FLevels.Count < q.Level)
+					FLevels.Add("");
+				FLevels[q.Level - 1] = q.Data;
 				return new { q.Cmd_Id, Job_Id = "TRet_Update_Level", q.Level, q.Data };
 			case "TReq_Get_ExChangeCode":
 				while (u.Code == null) {
