@@ -23,7 +23,7 @@ namespace Player
 			return Run(args, Console.In, Console.Out);
 		}
 
-		// Args: --data DIR, --admin, --server URL, Tools. Commands: see Player/README.md.
+		// Args: --data DIR, --admin, --server URL, Tools. Commands: see README.md.
 		public static int Run(string[] args, TextReader input, TextWriter output)
 		{
 			string data = "data", server = null;
@@ -79,7 +79,7 @@ namespace Player
 		// One command; false ends the loop.
 		static bool Command(string line, TextWriter output)
 		{
-			if (line.Length == 0 || line.StartsWith("#")) return true;
+			if (line.Length == 0) return true;
 			int space = line.IndexOf(' ');
 			string verb = space < 0 ? line : line.Substring(0, space);
 			string rest = space < 0 ? "" : line.Substring(space + 1).Trim();

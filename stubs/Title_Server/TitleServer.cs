@@ -119,11 +119,12 @@ namespace Title_Server
 					} catch (JsonException) {
 					}
 				}
-				if (q == null) {
+				object a = q == null ? null : Answer(q);
+				if (a == null) {
 					res.StatusCode = 400;
 				} else {
 					res.ContentType = "application/json; charset=utf-8";
-					body = JsonSerializer.SerializeToUtf8Bytes(Answer(q), Json);
+					body = JsonSerializer.SerializeToUtf8Bytes(a, Json);
 				}
 			} else if (req.HttpMethod == "GET" && req.Url.AbsolutePath.StartsWith("/avatar/")) {
 				Match m = Regex.Match(req.Url.AbsolutePath, "^/avatar/([0-9a-fA-F]{6})\\.png$");
@@ -147,7 +148,7 @@ namespace Title_Server
 			List<TUser> ranks;
 			switch (q.Job_Id) {
 			case "TReq_Login":
-				return new { q.Cmd_Id, Job_Id = "TRet_Login", User_Data = User_Data(u), u.Hints, Admin_Flag = FAdmin ? 1 : 0 };
+				return new { q.Cmd_Id, Job_Id = "TRet_Login", u.Hints, Admin_Flag = FAdmin ? 1 : 0 };
 			case "TReq_Title_Data":
 				ranks = Ranks();
 				return new {
@@ -191,8 +192,6 @@ namespace Title_Server
 				u.Hints = Math.Max(0, u.Hints - 1);
 				return new { q.Cmd_Id, Job_Id = "TRet_Use_Hint", u.Hints };
 			case "TReq_Buy_Item":
-				if (q.Item_Type != "Free_Hints")
-					return Refused(q, "not for sale: " + q.Item_Type);
 				u.Hints += Free_Hints;
 				return new { q.Cmd_Id, Job_Id = "TRet_Buy_Item", q.Item_Type, Remove_AD_Flag = 0, Remove_AD_Time = 0L, u.Hints };
 			case "TReq_Game_Level":
@@ -219,12 +218,7 @@ namespace Title_Server
 					FDevices[q.Device_Id ?? ""] = owner;
 				return new { q.Cmd_Id, Job_Id = "TRet_Set_ExChangeCode", ErrorNo = error };
 			}
-			return Refused(q, "unknown command " + q.Job_Id);
-		}
-
-		static object Refused(TReq q, string message)
-		{
-			return new { q.Cmd_Id, Job_Id = "TRet_Refused", Message = message };
+			return null;
 		}
 
 		string Level_Data(int level)

@@ -49,7 +49,6 @@ namespace UnityEngine
 	{
 		readonly byte[] FBytes;
 		internal TextAsset(byte[] bytes) { FBytes = bytes; }
-		public byte[] bytes => FBytes;
 		public string text => DecodeText(FBytes);
 
 		internal static string DecodeText(byte[] b)
@@ -65,14 +64,13 @@ namespace UnityEngine
 		internal Sprite() { }
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name ?? "" };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
 
 		internal static Sprite Placeholder(string path)
 		{
 			var t = new Texture2D(2, 2) { name = path };
-			return new Sprite { texture = t, rect = new Rect(0, 0, 2, 2), pivot = new Vector2(0.5f, 0.5f), name = path };
+			return new Sprite { texture = t, rect = new Rect(0, 0, 2, 2), name = path };
 		}
 	}
 

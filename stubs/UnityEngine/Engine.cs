@@ -29,14 +29,10 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> FBehaviours = new List<MonoBehaviour>();
 		static readonly List<MonoBehaviour> FStartQueue = new List<MonoBehaviour>();
 		static readonly List<Coroutine> FCoroutines = new List<Coroutine>();
-		static readonly List<Object> FDestroyQueue = new List<Object>();
 		static readonly List<Action> FNextFrame = new List<Action>();
 
 		internal static readonly HashSet<KeyCode> FKeysDown = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> FKeysPending = new HashSet<KeyCode>();
-		internal static bool FMouseDown;
-		static bool FMousePending;
-		internal static Vector3 FMousePosition;
 
 		internal static float FrameTime => 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
 
@@ -50,11 +46,11 @@ namespace UnityEngine
 			all.AddRange(FPrefabs.Values);
 			foreach (var go in all) DestroyGameObject(go);
 			FSceneRoots.Clear(); FKeptRoots.Clear(); FPrefabs.Clear(); FScenes.Clear();
-			FBehaviours.Clear(); FStartQueue.Clear(); FCoroutines.Clear(); FDestroyQueue.Clear(); FNextFrame.Clear();
+			FBehaviours.Clear(); FStartQueue.Clear(); FCoroutines.Clear(); FNextFrame.Clear();
 			FPendingScene = null; FActiveScene = ""; FDirty = false;
 			FTime = 0; FFrameCount = 0; FFirstFrame = true;
 			Random.InitState(0);
-			FKeysDown.Clear(); FKeysPending.Clear(); FMouseDown = FMousePending = false; FMousePosition = Vector3.zero;
+			FKeysDown.Clear(); FKeysPending.Clear();
 			QuitRequested = false;
 			Advertisement.ResetForEngine();
 			Application.targetFrameRate = -1;
@@ -85,8 +81,6 @@ namespace UnityEngine
 			FKeysDown.Clear();
 			FKeysDown.UnionWith(FKeysPending);
 			FKeysPending.Clear();
-			FMouseDown = FMousePending;
-			FMousePending = false;
 
 			if (FNextFrame.Count > 0)
 			{
@@ -107,12 +101,10 @@ namespace UnityEngine
 			RunPhase(1);
 			RunCoroutines();
 			RunPhase(2);
-			FlushDestroys();
 			if (FPendingScene != null) { var s = FPendingScene; FPendingScene = null; DoLoadScene(s); }
 			if (FDirty) { FBehaviours.RemoveAll(b => b.FDestroyed); FDirty = false; }
 
 			FKeysDown.Clear();
-			FMouseDown = false;
 			FTime += FrameTime;
 			FFrameCount++;
 			FInFrame = false;
@@ -125,8 +117,6 @@ namespace UnityEngine
 		}
 
 		public static void PressKey(KeyCode key) => FKeysPending.Add(key);
-
-		public static void PressMouse(Vector3 screenPos) { FMousePending = true; FMousePosition = screenPos; }
 
 		// ===================================================== internals
 
@@ -341,43 +331,6 @@ namespace UnityEngine
 
 		// ----------------------------------------------------- destroy
 
-		internal static void DestroyLater(Object o)
-		{
-			if (o is null || o.FDestroyed || o.FDestroyPending) return;
-			o.FDestroyPending = true;
-			FDestroyQueue.Add(o);
-		}
-
-		static void FlushDestroys()
-		{
-			while (FDestroyQueue.Count > 0)
-			{
-				var q = FDestroyQueue.ToArray();
-				FDestroyQueue.Clear();
-				foreach (var o in q) DestroyNow(o);
-			}
-		}
-
-		static void DestroyNow(Object o)
-		{
-			if (o.FDestroyed) return;
-			if (o is GameObject go) DestroyGameObject(go);
-			else if (o is Transform t) DestroyGameObject(t.FGameObject);
-			else if (o is Component c)
-			{
-				if (c is MonoBehaviour mb)
-				{
-					if (mb.FEnableCalled) Disable(mb);
-					StopCoroutines(mb);
-					if (mb.FAwoken) Call(mb.FMessages.OnDestroy, mb);
-					FDirty = true;
-				}
-				c.FDestroyed = true;
-				c.FGameObject.FComponents.Remove(c);
-			}
-			else o.FDestroyed = true;
-		}
-
 		static void DestroyGameObject(GameObject go)
 		{
 			if (go.FDestroyed) return;
@@ -404,9 +357,7 @@ namespace UnityEngine
 
 		static void DoLoadScene(string name)
 		{
-			FlushDestroys();
 			foreach (var go in FSceneRoots.ToArray()) DestroyGameObject(go);
-			FlushDestroys();
 			FBehaviours.RemoveAll(b => b.FDestroyed);
 			FActiveScene = name;
 			if (FScenes.TryGetValue(name, out var build)) build();
@@ -475,7 +426,7 @@ namespace UnityEngine
 
 		// ----------------------------------------------------- Instantiate
 
-		internal static Object Clone(Object original, Transform parent)
+		internal static Object Clone(Object original)
 		{
 			var src = original as GameObject ?? ((Component)original).FGameObject;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -483,8 +434,7 @@ namespace UnityEngine
 			root.name = src.name + "(Clone)";
 			foreach (var kv in map)
 				if (kv.Key is MonoBehaviour from) Serialization.CopyFields(from, (MonoBehaviour)kv.Value, map);
-			if (parent != null) { root.FTransform.FParent = parent; parent.FChildren.Add(root.FTransform); }
-			else AddRoot(root, RootKind.Scene);
+			AddRoot(root, RootKind.Scene);
 			if (root.activeInHierarchy) Activate(root);
 			return (Object)map[original];
 		}
@@ -596,8 +546,8 @@ namespace UnityEngine
 				if (FFields.TryGetValue(type, out var fs)) return fs;
 				var l = new List<FieldInfo>();
 				for (var t = type; t != null && t != stop && t != typeof(object); t = t.BaseType)
-					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && Serializable(f.FieldType))
+					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+						if (f.IsPublic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && Serializable(f.FieldType))
 							l.Add(f);
 				return FFields[type] = l.ToArray();
 			}

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		string FName = "";
 		internal bool FDestroyed;
-		internal bool FDestroyPending;
 
 		public virtual string name { get => FName; set => FName = value ?? ""; }
 
@@ -24,11 +23,8 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => !(o is null) && !o.FDestroyed;
 		public override bool Equals(object o) => o is Object ob ? this == ob : (o is null && FDestroyed);
 		public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-		public override string ToString() => $"{name} ({GetType().FullName})";
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
-		public static void Destroy(Object obj) => Engine.DestroyLater(obj);
+		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
 		public static void DontDestroyOnLoad(Object target) => Engine.KeepOnLoad(target);
 		public static T FindObjectOfType<T>() where T : Object { var l = Engine.FindAll<T>(true); return l.Count > 0 ? l[0] : null; }
 		public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll<T>(false).ToArray();
@@ -41,7 +37,6 @@ namespace UnityEngine
 		internal bool FActiveSelf = true;
 		internal Engine.RootKind FKind;   // where a root object lives (scene, DontDestroyOnLoad, asset)
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -85,11 +80,6 @@ namespace UnityEngine
 			for (int i = 0; i < FComponents.Count; i++) if (FComponents[i] is T t && !FComponents[i].FDestroyed) return t;
 			return default;
 		}
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			var l = GetComponentsInChildren<T>(includeInactive);
-			return l.Length > 0 ? l[0] : default;
-		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			var l = new List<T>();
@@ -113,12 +103,11 @@ namespace UnityEngine
 		public override string name { get => FGameObject?.name; set { if (FGameObject != null) FGameObject.name = value; } }
 
 		public T GetComponent<T>() => FGameObject.GetComponent<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => FGameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => FGameObject.GetComponentsInChildren<T>(includeInactive);
 
 		internal virtual bool NeedsRectTransform => false;
 		// Engine components are copied field by field by Instantiate; this resets what must not be shared.
-		internal virtual Component CloneComponent() { var c = (Component)MemberwiseClone(); c.FDestroyPending = false; return c; }
+		internal virtual Component CloneComponent() => (Component)MemberwiseClone();
 	}
 
 	public class Transform : Component
@@ -147,16 +136,13 @@ namespace UnityEngine
 		public void SetParent(Transform parent, bool worldPositionStays) => Engine.SetParent(this, parent, worldPositionStays);
 
 		IList Siblings => FParent != null ? FParent.FChildren : Engine.RootList(FGameObject);
-		public int GetSiblingIndex() { var s = Siblings; return s == null ? 0 : s.IndexOf(FParent != null ? this : FGameObject); }
-		public void SetAsFirstSibling() => MoveTo(0);
-		public void SetAsLastSibling() => MoveTo(-1);
-		void MoveTo(int index)
+		public void SetAsLastSibling()
 		{
 			var s = Siblings;
 			if (s == null) return;
 			object me = FParent != null ? this : FGameObject;
 			s.Remove(me);
-			if (index < 0) s.Add(me); else s.Insert(index, me);
+			s.Add(me);
 		}
 
 		internal override Component CloneComponent()
@@ -178,7 +164,6 @@ namespace UnityEngine
 		public Vector2 anchorMax { get => FAnchorMax; set => FAnchorMax = value; }
 		public Vector2 anchoredPosition { get => FAnchoredPosition; set => FAnchoredPosition = value; }
 		public Vector2 sizeDelta { get => FSizeDelta; set => FSizeDelta = value; }
-		public Vector2 pivot { get => FPivot; set => FPivot = value; }
 
 		public Vector2 offsetMin
 		{
@@ -259,7 +244,6 @@ namespace UnityEngine
 		internal int FEnabledFrame = -1;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-		public void StopAllCoroutines() => Engine.StopCoroutines(this);
 	}
 
 	public class YieldInstruction { }
@@ -277,7 +261,4 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 }

@@ -50,14 +50,14 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static bool GetKeyDown(KeyCode key) => Engine.FKeysDown.Contains(key);
-		public static bool GetMouseButtonDown(int button) => button == 0 && Engine.FMouseDown;
-		public static Vector3 mousePosition => Engine.FMousePosition;
+		// No command presses the mouse.
+		public static bool GetMouseButtonDown(int button) => false;
+		public static Vector3 mousePosition => Vector3.zero;
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) => Engine.Log?.Invoke(message?.ToString() ?? "Null");
-		public static void LogWarning(object message) => Engine.Log?.Invoke(message?.ToString() ?? "Null");
 		public static void LogError(object message) => Engine.Log?.Invoke(message?.ToString() ?? "Null");
 	}
 
@@ -78,7 +78,6 @@ namespace UnityEngine
 				if (p.Length != 3) continue;
 				string key = Unescape(p[1]), v = Unescape(p[2]);
 				if (p[0] == "i") FData[key] = int.Parse(v, CultureInfo.InvariantCulture);
-				else if (p[0] == "f") FData[key] = float.Parse(v, CultureInfo.InvariantCulture);
 				else FData[key] = v;
 			}
 		}
@@ -90,8 +89,8 @@ namespace UnityEngine
 			var sb = new StringBuilder();
 			foreach (var kv in Data)
 			{
-				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string v = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+				string type = kv.Value is int ? "i" : "s";
+				string v = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
 				sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(v)).Append('\n');
 			}
 			File.WriteAllText(FilePath, sb.ToString(), new UTF8Encoding(false));
@@ -113,13 +112,9 @@ namespace UnityEngine
 		static void Set(string key, object value) { Data[key] = value; Save(); }
 
 		public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => Data.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value ?? "");
-		public static bool HasKey(string key) => Data.ContainsKey(key);
-		public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
 	}
 
 	public static class Resources
@@ -160,7 +155,6 @@ namespace UnityEngine.SceneManagement
 {
 	public struct Scene
 	{
-		public string name => Engine.FActiveScene;
 		public GameObject[] GetRootGameObjects() => Engine.SceneRoots().ToArray();
 	}
 

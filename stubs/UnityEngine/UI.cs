@@ -11,8 +11,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> FListeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) => FListeners.Add(call);
-		public void RemoveListener(UnityAction call) => FListeners.Remove(call);
-		public void RemoveAllListeners() => FListeners.Clear();
 		public void Invoke()
 		{
 			foreach (var l in FListeners.ToArray())
@@ -24,8 +22,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction<T0>> FListeners = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) => FListeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => FListeners.Remove(call);
-		public void RemoveAllListeners() => FListeners.Clear();
 		public void Invoke(T0 arg0)
 		{
 			foreach (var l in FListeners.ToArray())

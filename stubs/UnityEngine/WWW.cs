@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static HttpClient FClient;
 		static IWebProxy FClientProxy;
@@ -40,7 +40,6 @@ namespace UnityEngine
 
 		public WWW(string url, byte[] postData)
 		{
-			this.url = url;
 			if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 				FTask = Task.Run(() => Fetch(url, postData));
 			else
@@ -74,7 +73,6 @@ namespace UnityEngine
 
 		internal void WaitDone() { try { FTask.Wait(); } catch (Exception) { } }
 
-		public string url { get; }
 		public bool isDone => FTask.IsCompleted;
 		public string error => isDone ? FError : null;
 		public byte[] bytes => isDone && FBytes != null ? FBytes : Array.Empty<byte>();
@@ -90,7 +88,5 @@ namespace UnityEngine
 				return t;
 			}
 		}
-
-		public void Dispose() { }
 	}
 }

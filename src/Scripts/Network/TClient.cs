@@ -73,7 +73,6 @@ public class	TClient
 		public TReq_Login() : base( Cmd_Id, Job_Ids.TReq_Login ) {}
 	}
 	public class	TRet_Login:TBase_Cmd {
-		public TCmd_User_Data	User_Data					= null;
 		public int				Hints						= 0;
 		public int				Admin_Flag					= 0;
 		public TRet_Login() : base( Cmd_Id, Job_Ids.TRet_Login ) {}

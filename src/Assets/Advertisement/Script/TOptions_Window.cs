@@ -135,9 +135,4 @@ public class TOptions_Window : MonoBehaviour {
 		Update_Buttons();
 		this.gameObject.SetActive(true);
 	}
-
-	public void Hide()
-	{
-		this.gameObject.SetActive(false);
-	}
 }
