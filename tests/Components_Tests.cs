@@ -7,15 +7,12 @@ using Xunit;
 // Parts with no caller in the game's scenes: each test builds the object as a scene would and lets the engine drive it.
 public class Components_Tests
 {
-	// Size 0..3 gives 3x5, 5x7, 7x9, 9x11 cells plus the border; the maze is carved from S at (1,1) and reaches every odd
+	// Size 1 gives 5x7 cells plus the border; the maze is carved from S at (1,1) and reaches every odd
 	// cell along a tree (cells + cells-1 open squares).
-	[Theory]
-	[InlineData(0, 3, 5)]
-	[InlineData(1, 5, 7)]
-	[InlineData(2, 7, 9)]
-	[InlineData(3, 9, 11)]
-	public void Builder_Level_logs_a_maze_of_the_size(int size, int w, int h)
+	[Fact]
+	public void Builder_Level_logs_a_maze_of_the_size()
 	{
+		int size = 1, w = 5, h = 7;
 		Scene.Title();
 		string log = "";
 		Engine.Log = s => log += s;

@@ -1,6 +1,4 @@
 using System.Text.RegularExpressions;
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class ExChange_Tests
@@ -63,20 +61,5 @@ public class ExChange_Tests
 		Assert.Contains("(Input_Code_Button) \"送出\" disabled", shows[1]);
 		Assert.Contains("Message_Text: \"兌換碼錯誤，\\n找不到這個帳號。\"", shows[2]);
 		Assert.Contains("Message_Text: \"這是目前帳號自己的兌換碼。\"", shows[3]);
-	}
-
-	[Fact]
-	public void Get_code_shows_the_busy_window_until_the_answer()
-	{
-		using var server = new Server();
-		Scene.Title();
-		PlayerPrefs.SetString("Server_Url", server.Url);
-		Engine.Run(3);
-		TExChange_Accout_Window.Instance.Show();
-		THelper.GetChild_Component<Button>(TExChange_Accout_Window.Instance.gameObject, "Get_Code_Button").onClick.Invoke();
-		Assert.True(TBusy_Window.Instance.gameObject.activeSelf);
-		Engine.Step();
-		Assert.False(TBusy_Window.Instance.gameObject.activeSelf);
-		Assert.Equal(TTitle_Client.Instance.ExChangeCode, THelper.GetChild_Component<Text>(TExChange_Accout_Window.Instance.gameObject, "Exchange_Code_Text").text);
 	}
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Net.Http;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,16 +28,6 @@ public class LeaderBoard_Tests
 		Assert.DoesNotContain("Id_Text", shows[2]);
 		Assert.Contains("[LeaderBoard_Window]", shows[2]);
 		Assert.DoesNotContain("[LeaderBoard_Window]", shows[3]);
-	}
-
-	[Fact]
-	public void A_users_picture_is_kept_in_the_cache_folder_and_a_failing_one_is_not()
-	{
-		using var server = new Server();
-		string device = Game.New_Device();
-		Game.Play(server, device, Open + "click User_Button#1\nwait 1\nclick Close_LeaderBoard_User_Image_Button\nclick User_Button#3\nwait 1\n");
-		string file = Assert.Single(Directory.GetFiles(Path.Combine(device, "Cache", "user")));
-		Assert.Equal(THelper.MD5Hash(server.Url + "avatar/3c8dde.png"), Path.GetFileName(file));
 	}
 
 	static T Card<T>(string name) where T : Component

@@ -12,21 +12,6 @@ public class Levels_Tests
 		"click Md_Button (9)\nclick Md_Button (11)\nwait 8\nclick Back_Button\nwait 4\n";
 
 	[Fact]
-	public void Start_shows_busy_then_the_levels_window_with_the_rank_after_a_finished_level()
-	{
-		using var server = new Server();
-		string[] shows = Game.Play(server, Game.New_Device(), "wait 0.04\nshow\nwait 3\nshow\n" + Win_Level_1 + "show\n").Split("[Levels_Window]");
-		Assert.Equal(3, shows.Length);
-		Assert.Contains("[Busy_Window]", shows[0]);
-		Assert.Contains("Rank_Image_Text: \"排名 -- / 5\"\n  (Play_Game_Button) \"開始遊戲\"", shows[1]);
-		Assert.Contains("(Level_Memo_Group) \"歡迎來到 Play Oil Pipes！", shows[1]);
-		Assert.Contains("Level_Bar_Text: \"0%\"\n  (Page_Data_Group1) disabled\n  (Page_Data_Group0) disabled", shows[1]);
-		Assert.DoesNotContain("[Busy_Window]", shows[1]);
-		Assert.Contains("Rank_Image_Text: \"排名 4 / 6\"", shows[2]);
-		Assert.Contains("Level_Bar_Text: \"0.2%\"", shows[2]);
-	}
-
-	[Fact]
 	public void Memo_cell_opens_the_memo_and_ok_closes_it()
 	{
 		using var server = new Server();

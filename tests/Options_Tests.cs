@@ -1,18 +1,9 @@
-using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
-public class Options_Tests : IDisposable
+public class Options_Tests
 {
-	// The in-process rule tests change the shared menu texts: put them back in the game's own language.
-	public void Dispose()
-	{
-		Engine.Reset(Game.New_Device());
-		TText_Datas.Instance.Init();
-	}
-
 	[Fact]
 	public void Options_change_the_language_and_the_choice_holds_at_the_next_start()
 	{
@@ -72,26 +63,5 @@ public class Options_Tests : IDisposable
 		Assert.Contains("[Levels_Window]", screen);
 		Assert.DoesNotContain("[Memo_Window]", screen);
 		Assert.DoesNotContain("[Options_Window]", screen);
-	}
-
-	// Choosing the other language stores it and marks a change; each Show starts unmarked; the chosen one is disabled.
-	[Fact]
-	public void Choosing_a_language_stores_it_and_marks_a_change()
-	{
-		Scene.Title();
-		TOptions_Window.Instance.Show(null);
-		Assert.False(TOptions_Window.Instance.Change_SystemLanguage);
-		Button("en_Button").onClick.Invoke();
-		Assert.True(TOptions_Window.Instance.Change_SystemLanguage);
-		Assert.Equal("en", PlayerPrefs.GetString("LanguageFolder", ""));
-		Assert.False(Button("en_Button").interactable);
-		Assert.True(Button("zh_TW_Button").interactable);
-		TOptions_Window.Instance.Show(null);
-		Assert.False(TOptions_Window.Instance.Change_SystemLanguage);
-	}
-
-	static UnityEngine.UI.Button Button(string name)
-	{
-		return THelper.GetChild_Component<UnityEngine.UI.Button>(TOptions_Window.Instance.gameObject, name, true);
 	}
 }

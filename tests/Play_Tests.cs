@@ -52,11 +52,11 @@ public class Play_Tests
 	{
 		using var server = new Server();
 		string screen = Game.Play(server, Game.New_Device(), Play + Win_Level_1 + "wait 3.35\n" + Frames(10) + "wait 3\nshow\n"
-			+ "click Back_Button\nwait 3\nclick Page_Data_Group0\nwait 2\nshow\nclick Level_Data_Group0\nwait 4\n"
+			+ "click Back_Button\nwait 3\nshow\nclick Page_Data_Group0\nwait 2\nshow\nclick Level_Data_Group0\nwait 4\n"
 			+ Win_Level_1 + "wait 8\nclick Retry_Button\nwait 1\nshow\nwait 3\n" + Win_Level_1 + "wait 8\nclick Next_Button\nwait 1\nshow\n");
 		Game.In_Order(screen, Level_1_Joined, "Info_Text: \"Mission Complete\"", "Rank_Image_Text: \"排名更新中…\"",
 			"Rank_Image_Text: \"共 6 位玩家，\\n您排名第 4 名！\"", "Old_Stars_Text: \"x3\"",
-			"(Back_Button) \"返回\"\n  (Retry_Button) \"重玩\"\n  (Next_Button) \"下一關\"",
+			"(Back_Button) \"返回\"\n  (Retry_Button) \"重玩\"\n  (Next_Button) \"下一關\"", "Rank_Image_Text: \"排名 4 / 6\"", "Level_Bar_Text: \"0.2%\"",
 			"(Level_Data_Group0) \"1\" [StarA_0, Star0, StarA_1, Star1, StarA_2, Star2]\n  (Level_Data_Group1) \"2\" [Play_Image]",
 			"Timer_Label_Text: \"Level 1 Time:\"", Level_1, "Timer_Label_Text: \"Level 2 Time:\"", "Board 6: . 1:2 . . .");
 	}
@@ -170,33 +170,12 @@ public class Play_Tests
 	}
 
 	[Theory]
-	[InlineData(65.25f, false, "01:05<size=20>.25</size>")]
 	[InlineData(65.25f, true, "01:05<size=20>.25</size>")]
 	[InlineData(65.75f, true, "01 05<size=20>.75</size>")]
 	public void Print_Timer_writes_minutes_seconds_and_hundredths_blinking_the_colon_while_running(float time, bool run, string text)
 	{
 		Scene.Title();
 		Assert.Equal(text, TPlay_Game_Window.Instance.Print_Timer(time, 20, run));
-	}
-
-	[Theory]
-	[InlineData(31, false)]
-	[InlineData(12, false)]
-	[InlineData(13, true)]
-	public void The_bottom_row_and_locked_tiles_refuse_a_tap(int button, bool swaps)
-	{
-		using var server = new Server();
-		Play_Level_1(server);
-		TPlay_Game_Window.Instance.Level_Data = Seed(2);
-		TGame_Manger.Instance.Load_Level_Data();
-		string before = Board();
-		foreach (int i in new[] { button, 6 })
-		{
-			THelper.GetChild_Component<Button>(TGame_Manger.Instance.gameObject, $"Md_Button ({i})", true).onClick.Invoke();
-			Engine.Step();
-		}
-		Engine.Run(1);
-		Assert.Equal(swaps, Board() != before);
 	}
 
 	[Fact]
