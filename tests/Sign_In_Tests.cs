@@ -11,7 +11,7 @@ public class Sign_In_Tests
 		Assert.Equal(2, shows.Length);
 		Assert.Contains("[Busy_Window]", shows[0]);
 		Game.In_Order(shows[1], "Total_Level_Image_Text: \"4\"", "Rank_Image_Text: \"排名 -- / 5\"\n  (Play_Game_Button) \"開始遊戲\"",
-			"(Level_Memo_Group) \"歡迎來到 Play Oil Pipes！", "Level_Label_Text: \"1 ~ 4\"", "Level_Bar_Text: \"0%\"\n  (Page_Data_Group1) disabled");
+			"(Level_Memo_Group) \"歡迎來到 Play Oil Pipes！", "Level_Label_Text: \"1 ~ 4\"", "Level_Bar_Text: \"0%\"\n  (Page_Data_Group1) disabled\n  (Page_Data_Group0) disabled");
 		Assert.DoesNotContain("[Busy_Window]", shows[1]);
 		Assert.DoesNotContain("Exception", shows[1]);
 	}

@@ -547,7 +547,7 @@ namespace UnityEngine
 				var l = new List<FieldInfo>();
 				for (var t = type; t != null && t != stop && t != typeof(object); t = t.BaseType)
 					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-						if (f.IsPublic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && Serializable(f.FieldType))
+						if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && Serializable(f.FieldType))
 							l.Add(f);
 				return FFields[type] = l.ToArray();
 			}
