@@ -63,16 +63,21 @@ namespace Player
 				Engine.LoadScene("Title");
 			}
 
-			string line;
-			while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+			try
 			{
-				if (!Command(line.Trim(), output)) break;
+				string line;
+				while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+				{
+					if (!Command(line.Trim(), output)) break;
+				}
 			}
-
-			PlayerPrefs.Save();
-			title?.Stop();
-			site?.Stop();
-			HttpClient.DefaultProxy = proxy;
+			finally
+			{
+				PlayerPrefs.Save();
+				title?.Stop();
+				site?.Stop();
+				HttpClient.DefaultProxy = proxy;
+			}
 			return 0;
 		}
 

@@ -106,7 +106,7 @@ public class TGameOver_Window : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && Back_Button.gameObject.activeSelf)
         {
             Back_Button.onClick.Invoke();
         }

@@ -128,6 +128,8 @@ public class TInfo_Window : MonoBehaviour
         else
         {
             LeanTween.cancel(FSelf_RectTransform);
+            LeanTween.alpha(FSelf_RectTransform, 1f, 0f);
+            gameObject.transform.localScale = Vector3.one;
 
             LeanTween.alphaText(Info_Text.rectTransform, 0f, 0f);
             LeanTween.alphaText(Info_Text.rectTransform, 1f, 0.5f);

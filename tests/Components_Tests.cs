@@ -32,7 +32,7 @@ public class Components_Tests
 	}
 
 	// A PNG on an Image and a JPEG on a SpriteRenderer load at their size and fade in from black over half a second;
-	// Set_FileName loads another picture; a missing one leaves no sprite.
+	// Set_FileName loads another picture and frees the one before; a missing one leaves no sprite.
 	[Fact]
 	public void StreamingAssets_Image_loads_the_picture_and_fades_it_in()
 	{
@@ -54,12 +54,15 @@ public class Components_Tests
 		Assert.Equal(Color.white, image.color);
 		Assert.Equal(Color.white, sprite.color);
 
+		Sprite first = image.sprite;
+		Texture2D first_texture = first.texture;
 		a.Set_FileName("Photos/pic.jpg");
 		Assert.False(a.Is_ReadOK);
 		Assert.Equal(Color.black, image.color);
 		Engine.Run(1);
 		Assert.True(a.Is_ReadOK);
 		Assert.Equal(6, image.sprite.texture.width);
+		Assert.True(first == null && first_texture == null);
 
 		a.Set_FileName("none.png");
 		Engine.Run(1);

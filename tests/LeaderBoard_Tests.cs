@@ -42,7 +42,7 @@ public class LeaderBoard_Tests
 	}
 
 	[Fact]
-	public void Rows_are_asked_for_as_they_come_into_view()
+	public void Rows_are_asked_for_as_they_come_into_view_and_again_with_a_new_ranking()
 	{
 		using var server = new Server();
 		using (var http = new HttpClient()) {
@@ -59,6 +59,10 @@ public class LeaderBoard_Tests
 		Card<EnhancedUI.EnhancedScroller.EnhancedScroller>("Scroller").ScrollPosition = 17 * 128;
 		Engine.Run(1);
 		Assert.Equal("Player17", TLeaderBoard_Datas.Instance.Get_Data(16).User_Data.NickName);
+
+		TTitle_Client.Instance.Req_Title_Data();
+		Engine.Run(1);
+		Assert.NotNull(TLeaderBoard_Datas.Instance.Get_Data(0));
 	}
 
 	[Theory]

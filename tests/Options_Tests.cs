@@ -26,7 +26,7 @@ public class Options_Tests
 	public void Free_hints_come_only_after_a_finished_ad()
 	{
 		using var server = new Server();
-		string ask = "click Hints_Button\nwait 1\nshow\nclick OK_Button\nwait 1\nshow\nwait 6\nshow\n";
+		string ask = "click Hints_Button\nwait 1\nshow\nclick OK_Button\nwait 1\nshow\nwait 8\nshow\n";
 		string screen = Game.Play(server, Game.New_Device(), "wait 3\n" + ask + "ad ready\n" + ask);
 		Assert.Equal(2, Regex.Matches(screen, "Message_Text: \"觀看一段廣告").Count);
 		Assert.Single(Regex.Matches(screen, "Message_Text: \"獲得免費提示！\""));

@@ -39,24 +39,24 @@ public class Play_Tests
 	}
 
 	[Fact]
-	public void A_tap_on_the_top_row_is_refused_and_a_swap_lights_what_it_joins()
+	public void A_tap_on_the_top_row_is_refused_a_pipe_tapped_twice_stays_and_a_swap_lights_what_it_joins()
 	{
 		using var server = new Server();
-		string screen = Game.Play(server, Game.New_Device(), Play
-			+ "click Md_Button (0)\nclick Md_Button (3)\nwait 1\nshow\nclick Md_Button (9)\nclick Md_Button (11)\nwait 1\nshow\n");
-		Game.In_Order(screen, Level_1, "Board 0: 1 . .\n  Board 1: . 3 5\n  Board 2: 1 . .\n  Board 3: . 3:2 5:1\n  Board 4: . . 1:1\n");
+		string screen = Game.Play(server, Game.New_Device(), Play + "click Md_Button (0)\nclick Md_Button (3)\nwait 1\nshow\n"
+			+ "click Md_Button (4)\nclick Md_Button (4)\nwait 1\nshow\nclick Md_Button (9)\nclick Md_Button (11)\nwait 1\nshow\n");
+		Game.In_Order(screen, Level_1, Level_1, "Board 0: 1 . .\n  Board 1: . 3 5\n  Board 2: 1 . .\n  Board 3: . 3:2 5:1\n  Board 4: . . 1:1\n");
 	}
 
 	[Fact]
 	public void Win_shows_the_star_score_the_server_keeps_it_and_Back_Retry_Next_go_on()
 	{
 		using var server = new Server();
-		string screen = Game.Play(server, Game.New_Device(), Play + Win_Level_1 + "wait 3.35\n" + Frames(10) + "wait 3\nshow\n"
+		string screen = Game.Play(server, Game.New_Device(), Play + Win_Level_1 + "wait 3.35\n" + Frames(10) + "key escape\nwait 3\nshow\n"
 			+ "click Back_Button\nwait 3\nshow\nclick Page_Data_Group0\nwait 2\nshow\nclick Level_Data_Group0\nwait 4\n"
 			+ Win_Level_1 + "wait 8\nclick Retry_Button\nwait 1\nshow\nwait 3\n" + Win_Level_1 + "wait 8\nclick Next_Button\nwait 1\nshow\n");
 		Game.In_Order(screen, Level_1_Joined, "Info_Text: \"Mission Complete\"", "Rank_Image_Text: \"排名更新中…\"",
 			"Rank_Image_Text: \"共 6 位玩家，\\n您排名第 4 名！\"", "Old_Stars_Text: \"x3\"",
-			"(Back_Button) \"返回\"\n  (Retry_Button) \"重玩\"\n  (Next_Button) \"下一關\"", "Rank_Image_Text: \"排名 4 / 6\"", "Level_Bar_Text: \"0.2%\"",
+			"(Back_Button) \"返回\"\n  (Retry_Button) \"重玩\"\n  (Next_Button) \"下一關\"", "Rank_Image_Text: \"排名 4 / 6\"", "Level_Bar_Text: \"25%\"",
 			"(Level_Data_Group0) \"1\" [StarA_0, Star0, StarA_1, Star1, StarA_2, Star2]\n  (Level_Data_Group1) \"2\" [Play_Image]",
 			"Timer_Label_Text: \"Level 1 Time:\"", Level_1, "Timer_Label_Text: \"Level 2 Time:\"", "Board 6: . 1:2 . . .");
 	}
@@ -66,11 +66,12 @@ public class Play_Tests
 	{
 		using var server = new Server();
 		string screen = Game.Play(server, Game.New_Device(), Play + Win_Level_1 + "wait 8\nclick Next_Button\nwait 4\n" + Win_Level_2
-			+ "wait 8\nclick Next_Button\nwait 4\nshow\nclick Md_Button (8)\nwait 1\nshow\nwait 3\nshow\nclick Retry_Button\nwait 4\nshow\n"
+			+ "wait 8\nclick Next_Button\nwait 4\nshow\nclick Md_Button (8)\nwait 1\nshow\nwait 2\nkey escape\nwait 1\nshow\nclick Retry_Button\nwait 4\nshow\n"
 			+ "click Md_Button (8)\nwait 4\nclick Back_Button\nwait 3\nshow\n");
 		Game.In_Order(screen, "Level 3 Time:", "Board 2: 1 1 B\n", "Info_Text: \"Game Over\"", "[GameOver_Window]\n  (Back_Button) \"返回\"\n  (Retry_Button) \"重玩\"",
 			"Level 3 Time:", "Board 2: 1 1 B\n", "[Levels_Window]");
 		Assert.DoesNotContain("[Play_Game_Window]", screen.Substring(screen.LastIndexOf("[Levels_Window]")));
+		Assert.DoesNotContain("[Pause_Game_Window]", screen);
 	}
 
 	[Fact]
@@ -161,6 +162,23 @@ public class Play_Tests
 		TGame_Manger game = Load(Scene.Level(rows));
 		Assert.Equal(blows, game.Check_Mission_Bomber());
 		Assert.False(game.Check_Mission_Bomber());
+	}
+
+	// Shown again while it fades out (a bomb tapped just after "Go"), the info window comes back whole.
+	[Fact]
+	public void Info_window_shown_again_while_it_hides_comes_back_whole()
+	{
+		Scene.Title();
+		Engine.Step();
+		TInfo_Window.Instance.Show("Go");
+		Engine.Run(1);
+		TInfo_Window.Instance.Hide();
+		Engine.Run(0.1f);
+		TInfo_Window.Instance.Show("Game Over");
+		Engine.Run(1);
+		Assert.True(TInfo_Window.Is_Active);
+		Assert.Equal(Vector3.one, TInfo_Window.Instance.transform.localScale);
+		Assert.Equal(1f, THelper.GetChild_Component<Image>(TInfo_Window.Instance.gameObject, "Info_Text_Image").color.a);
 	}
 
 	[Fact]

@@ -25,6 +25,8 @@ namespace UnityEngine
 		public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
+		// The scripts destroy only what they made themselves outside the scene (textures, sprites): gone at once.
+		public static void Destroy(Object obj) { if (!(obj is null)) obj.FDestroyed = true; }
 		public static void DontDestroyOnLoad(Object target) => Engine.KeepOnLoad(target);
 		public static T FindObjectOfType<T>() where T : Object { var l = Engine.FindAll<T>(true); return l.Count > 0 ? l[0] : null; }
 		public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll<T>(false).ToArray();
@@ -244,6 +246,7 @@ namespace UnityEngine
 		internal int FEnabledFrame = -1;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+		public void StopAllCoroutines() => Engine.StopCoroutines(this);
 	}
 
 	public class YieldInstruction { }

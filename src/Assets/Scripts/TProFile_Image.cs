@@ -54,6 +54,7 @@ public class TProFile_Image : MonoBehaviour
 		if ( FUpdate_Flag )
 		{
 			FUpdate_Flag = false;
+			StopAllCoroutines();	// 前のダウンロードは中止
 
 			// URLのとき
 			if ( THelper.IsUrl( FImage_Url ) )

@@ -195,7 +195,7 @@ public class TStar_Score_Window : MonoBehaviour
 	//-----------------------------------------------------------------------------
 	void Update()
 	{
-		if ( Input.GetKeyDown( KeyCode.Escape ) && Back_Button.interactable )
+		if ( Input.GetKeyDown( KeyCode.Escape ) && Back_Button.interactable && Back_Button.gameObject.activeSelf )
 		{
 			Back_Button.onClick.Invoke();
 			return;
@@ -369,7 +369,8 @@ public class TStar_Score_Window : MonoBehaviour
 		// 既に非表示なら
 		if ( !this.gameObject.activeSelf ) return;
 
-		// アニメ兼非表示
+		// アニメ兼非表示（ボタンの動作は一度だけ）
+		FBack_callback = FRetry_callback = FNext_callback = null;
 		TFX_Camera.Instance.Display_Confetti_FX( false );
 		LeanTween.alpha( FSelf_RectTransform, 0f, 0.25f ).setOnComplete( () =>
 		{

@@ -13,6 +13,7 @@ public class TStreamingAssets_Image : MonoBehaviour
 	private Image FSelf_Image;
 	private SpriteRenderer FSelf_SpriteRenderer;
 	private bool FIs_ReadOK;
+	private Texture2D FTexture;
 
 	//-----------------------------------------------------------------------------
 	/// <summary>読込が終わったかどうか</summary>
@@ -72,6 +73,7 @@ public class TStreamingAssets_Image : MonoBehaviour
 		}
 
 		this.FileName = _filename;
+		StopAllCoroutines();
 		if ( FSelf_Image != null ) FSelf_Image.color = Color.black;
 		if ( FSelf_SpriteRenderer != null ) FSelf_SpriteRenderer.color = Color.black;
 		StartCoroutine( OnCoroutine_ReadFromCatch() );
@@ -122,6 +124,14 @@ public class TStreamingAssets_Image : MonoBehaviour
 		{
 			// テクスチャ生成
 			Texture2D _texture = www.texture;
+			// 前に読み込んだ画像を開放
+			if ( FTexture != null )
+			{
+				if ( FSelf_Image != null ) Destroy( FSelf_Image.sprite );
+				if ( FSelf_SpriteRenderer != null ) Destroy( FSelf_SpriteRenderer.sprite );
+				Destroy( FTexture );
+			}
+			FTexture = _texture;
 			if ( FSelf_Image != null ) FSelf_Image.sprite = Sprite.Create( _texture, new Rect(0, 0, _texture.width, _texture.height), new Vector2(0.5f, 0.5f) );
 			if ( FSelf_SpriteRenderer != null ) FSelf_SpriteRenderer.sprite = Sprite.Create( _texture, new Rect(0, 0, _texture.width, _texture.height), new Vector2(0.5f, 0.5f) );
 			if ( FSelf_Image != null ) FSelf_Image.color = Color.black;

@@ -61,6 +61,10 @@ public class TMessage_Toast : MonoBehaviour {
 				return;
 			}
 		}
+		if (FInstance.gameObject.activeSelf)
+		{
+			THelper.UnpauseMusic();
+		}
 		FInstance.gameObject.SetActive(false);
 	}
 
@@ -132,6 +136,7 @@ public class TMessage_Toast : MonoBehaviour {
 	TGameState FGameState;
 	float FNext_Delay;
 	float FDisplay_Time;
+	float FShow_Time;
 	private void Next(TGameState _state, float delay = 0.0f)
 	{
 		FNext_Delay     = delay;
@@ -166,7 +171,7 @@ public class TMessage_Toast : MonoBehaviour {
 				FDisplay_Time = 1;
 				break;
 			case TGameState.Display:
-				Next(TGameState.DisplayOut, 3);
+				Next(TGameState.DisplayOut, FShow_Time);
 				break;
 			case TGameState.DisplayOut:
 				FDisplay_Time = 1;
@@ -230,6 +235,7 @@ public class TMessage_Toast : MonoBehaviour {
 		}
 
 		FFinish_callback = _finish_callback;
+		FShow_Time = _display_time;
 		THelper.PauseMusic();
 		FDisplay_Time = 0;
 		Message_Text.text = _str;

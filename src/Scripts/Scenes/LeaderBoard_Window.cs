@@ -71,7 +71,7 @@ public class TLeaderBoard_Window : MonoBehaviour
 	// ============================================================================
 	float					FAction_Time0					= 0.0f;
 	float					FAction_Time1					= 0.0f;
-	AudioClip				Show_AudioClip					= null;
+	public AudioClip		Show_AudioClip					= null;
 
 	// ============================================================================
 	//	Function.
@@ -170,6 +170,9 @@ public class TLeaderBoard_Window : MonoBehaviour
 			iOS_Image.gameObject.SetActive( _data.User_Data.OS == "iOS" );
 			Android_Image.gameObject.SetActive( _data.User_Data.OS == "Android" );
 		} else {
+			NickName_Text.text	= Id_Text.text	= string.Empty;
+			ProFile_Image.Empty();
+			Flag_Image.Hiden();
 			iOS_Image.gameObject.SetActive( false );
 			Android_Image.gameObject.SetActive( false );
 		}

@@ -29,6 +29,13 @@ public class TLeaderBoard_User_Page : MonoBehaviour, IEnhancedScrollerDelegate
 		case TEventArgs.IDs.Ret_LeaderBoard_Data:
 			Scroller.RefreshActiveCellViews();
 			break;
+		// 新的排名：名次重新列出，再向伺服器要一次。
+		case TEventArgs.IDs.Ret_Title_Data:
+		case TEventArgs.IDs.Ret_Update_LeaderBoard:
+			if( this.gameObject.activeInHierarchy ) {
+				Show();
+			}
+			break;
 		}
 	}
 	// 一個名次一行。

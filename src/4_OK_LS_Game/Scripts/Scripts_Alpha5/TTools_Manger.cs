@@ -109,6 +109,7 @@ public class TTools_Manger : MonoBehaviour {
       }
      }
 
+     idx1 = _html.Length;
      for (int j = i + 1; j < 10; j++) {
       if (ins[j] != -1) {
        idx1 = ins[j];
@@ -137,9 +138,10 @@ public class TTools_Manger : MonoBehaviour {
      outs[6] + "\n" + 
      outs[7] + "\n" + 
      outs[8]);
-   } catch {}
-
-   Debug.Log("Get " + _id + " OK!!!");
+    Debug.Log("Get " + _id + " OK!!!");
+   } catch (System.Exception e) {
+    Debug.LogError("Get " + _id + " Error!!! " + e.Message);
+   }
   } else {
    Debug.LogError("Get " + _id + " Error!!!");
   }

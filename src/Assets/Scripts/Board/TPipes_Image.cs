@@ -100,7 +100,7 @@ public class TPipes_Image : MonoBehaviour {
 		{
 			Locked_Image.gameObject.SetActive(false);
 		}
-		Locked_Image.gameObject.SetActive(FLocked_Flag == 1);
+		else Locked_Image.gameObject.SetActive(FLocked_Flag == 1);
 	}
 	//声明函数的入口
 	void Awake()

@@ -306,7 +306,7 @@ public class TEditor_Window : MonoBehaviour, IEnhancedScrollerDelegate
     /// <returns>The size of the cell</returns>
     public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)
     {
-        if (Datas[dataIndex] is TEdit_Level_CellView)
+        if (Datas[dataIndex] is TEdit_Level_CellView_Data)
         {
             return TEdit_Level_CellView.CellViewSize;
         }

@@ -505,7 +505,7 @@ public class TPlay_Game_Window : MonoBehaviour
 	{
 		if( Input.GetKeyDown( KeyCode.Escape ) && !TMemo_Window.Is_Active && ! TLeaderBoard_Window.Is_Active && !TOptions_Window.Is_Active
 		     && !TStar_Score_Window.Is_Active && !TPause_Game_Window.Is_Active && !TUnlocked_Level_Window.Is_Active
-		     && !TEditor_Window.Is_Active )
+		     && !TEditor_Window.Is_Active && !TGameOver_Window.Is_Active )
 		{
 			Pause_Button.onClick.Invoke();
 			return;

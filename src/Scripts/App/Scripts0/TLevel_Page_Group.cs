@@ -70,7 +70,7 @@ public class TLevel_Page_Group : MonoBehaviour {
 
 			FSelf_Button.spriteState	= state;
 
-			float per = page.Level_Pass_CC / 500.0f;
+			float per = page.Level_Pass_CC / (Mathf.Min(TLevel_Datas.Instance.Total_CC, FPage * 500 + 500) - FPage * 500);
 
 			Level_Label_Text.text = string.Format("{0} ~ {1}", FPage * 500 + 1, Mathf.Min(TLevel_Datas.Instance.Total_CC, FPage * 500 + 500));
 			Level_Bar_Image.fillAmount 	= per;

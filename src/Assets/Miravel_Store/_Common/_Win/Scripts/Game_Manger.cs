@@ -458,7 +458,7 @@ public class TGame_Manger : MonoBehaviour {
                 FExgchangeA_Time1 -= Time.deltaTime;
                 if (FExgchangeA_Time1 < 0.0f)
                     FExgchangeA_Time1 = 0.0f;
-                _r = 1.0f - (FExgchangeA_Time1 / FExgchangeA_Time0);
+                _r = FExgchangeA_Time0 > 0.0f ? 1.0f - (FExgchangeA_Time1 / FExgchangeA_Time0) : 1.0f;
                 FExgchangeA_Image.GetComponent<RectTransform>().anchoredPosition = Vector2.Lerp(FExgchangeA_Pos, FExgchangeB_Pos, _r);
                 if (_r < 0.5f) {
                     FExgchangeA_Image.transform.localScale = Vector3.one * Mathfx.easeOutBack(1.0f, 1.5f, _r * 2.0f);
@@ -468,7 +468,7 @@ public class TGame_Manger : MonoBehaviour {
                 FExgchangeB_Time1 -= Time.deltaTime;
                 if (FExgchangeB_Time1 < 0.0f)
                     FExgchangeB_Time1 = 0.0f;
-                _r = 1.0f - (FExgchangeB_Time1 / FExgchangeB_Time0);
+                _r = FExgchangeB_Time0 > 0.0f ? 1.0f - (FExgchangeB_Time1 / FExgchangeB_Time0) : 1.0f;
                 if (FExgchangeB_Image != null) {
                     FExgchangeB_Image.GetComponent<RectTransform>().anchoredPosition = Vector2.Lerp(FExgchangeB_Pos, FExgchangeA_Pos, _r);
                     if (_r < 0.5f) {
