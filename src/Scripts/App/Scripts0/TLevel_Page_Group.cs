@@ -70,9 +70,10 @@ public class TLevel_Page_Group : MonoBehaviour {
 
 			FSelf_Button.spriteState	= state;
 
-			float per = page.Level_Pass_CC / (Mathf.Min(TLevel_Datas.Instance.Total_CC, FPage * 500 + 500) - FPage * 500);
+			int last = Mathf.Min(TLevel_Datas.Instance.Total_CC, FPage * 500 + 500);
+			float per = page.Level_Pass_CC / (last - FPage * 500);
 
-			Level_Label_Text.text = string.Format("{0} ~ {1}", FPage * 500 + 1, Mathf.Min(TLevel_Datas.Instance.Total_CC, FPage * 500 + 500));
+			Level_Label_Text.text = string.Format("{0} ~ {1}", FPage * 500 + 1, last);
 			Level_Bar_Image.fillAmount 	= per;
 			Level_Bar_Text.text 		= string.Format("{0:0.##%}", per);
 
