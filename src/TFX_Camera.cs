@@ -211,10 +211,9 @@ public class TFX_Camera : MonoBehaviour
 
         for (int iA = 0; iA < FX_Fire_ary.Length; iA++)
         {
-            tFX_Object = FX_Fire_ary[iA];
-
-            if (tFX_Object.gameObject.activeSelf == false)
+            if (FX_Fire_ary[iA].gameObject.activeSelf == false)
             {
+                tFX_Object = FX_Fire_ary[iA];
                 tFX_Object.Show(_vec, 0);
                 break;
             }
@@ -229,9 +228,9 @@ public class TFX_Camera : MonoBehaviour
 
         for (int iA = 0; iA < FX_AirExplode_ary.Length; iA++)
         {
-            tFX_Object = FX_AirExplode_ary[iA];
-            if (tFX_Object.gameObject.activeSelf == false)
+            if (FX_AirExplode_ary[iA].gameObject.activeSelf == false)
             {
+                tFX_Object = FX_AirExplode_ary[iA];
                 tFX_Object.Show(_vec, 5f);
                 break;
             }

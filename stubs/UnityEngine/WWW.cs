@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static HttpClient FClient;
 		static IWebProxy FClientProxy;
@@ -70,6 +70,9 @@ namespace UnityEngine
 			}
 			catch (Exception e) { FError = e.InnerException?.Message ?? e.Message; }
 		}
+
+		// Frees the downloaded bytes, as Unity frees the request's native buffers.
+		public void Dispose() { FBytes = null; }
 
 		internal void WaitDone() { try { FTask.Wait(); } catch (Exception) { } }
 

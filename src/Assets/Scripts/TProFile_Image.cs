@@ -131,6 +131,7 @@ public class TProFile_Image : MonoBehaviour
 				if ( !Error_Url_List.Contains( _url ) ) Error_Url_List.Add( _url );
 				Self_Image.sprite = FProFile_Sprite;
 			}
+			www.Dispose();
 		}
 		if ( !_error )
 		{
@@ -171,6 +172,7 @@ public class TProFile_Image : MonoBehaviour
 						if ( !Error_Url_List.Contains( _url ) ) Error_Url_List.Add( _url );
 						Self_Image.sprite = FProFile_Sprite;
 					}
+					www.Dispose();
 				}
 				FFader_Time = 0.125f;
 			}

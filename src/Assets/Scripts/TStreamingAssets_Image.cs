@@ -124,6 +124,7 @@ public class TStreamingAssets_Image : MonoBehaviour
 		{
 			// テクスチャ生成
 			Texture2D _texture = www.texture;
+			www.Dispose();
 			// 前に読み込んだ画像を開放
 			if ( FTexture != null )
 			{
@@ -162,6 +163,8 @@ public class TStreamingAssets_Image : MonoBehaviour
 		}
 		else
 		{
+			Debug.Log( www.error );
+			www.Dispose();
 			if ( FSelf_Image != null ) FSelf_Image.sprite = null;
 			if ( FSelf_SpriteRenderer != null ) FSelf_SpriteRenderer.sprite = null;
 		}

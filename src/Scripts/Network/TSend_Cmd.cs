@@ -111,6 +111,7 @@ public static class	TSend_Cmd
 			FBusy_Flag	= false;
 			Send_Next();
 			On_Reply( _www );
+			_www.Dispose();
 		}
 	}
 }

@@ -146,6 +146,7 @@ public class TTools_Manger : MonoBehaviour {
    Debug.LogError("Get " + _id + " Error!!!");
   }
 
+  www.Dispose();
   FGet_List.Remove(_id);
  }
 }

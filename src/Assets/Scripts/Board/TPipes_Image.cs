@@ -163,7 +163,8 @@ public class TPipes_Image : MonoBehaviour {
 			if (FBomber_Time1 == 0)
 			{
 				TFX_Object	_tfx_object = TFX_Camera.Instance.Display_AirExplode(transform.position);
-				_tfx_object.GetComponent<TScaleParticles>().Init(FSelf_RectTransform.sizeDelta.x/256);
+				if (_tfx_object != null)
+					_tfx_object.GetComponent<TScaleParticles>().Init(FSelf_RectTransform.sizeDelta.x/256);
 				Hide();
 			}
 			return;

@@ -1406,7 +1406,8 @@ public class TGame_Manger : MonoBehaviour {
                                 Vector3 _pos = _image.transform.position;
                                 _pos.y += 1.44f * _z;
                                 TFX_Object _fx = TFX_Camera.Instance.Display_Fire(_pos);
-                                _fx.GetComponent<TScaleParticles>().Init(_z);
+                                if (_fx != null)
+                                    _fx.GetComponent<TScaleParticles>().Init(_z);
                                 Fire_FX_XY_ary[x] = _fx;
                                 THelper.PlaySound(TPlay_Game_Window.Instance.Connected_AudioClip);
                             }
